@@ -53,10 +53,10 @@ namespace javrenamelib
             }
 
             //hyphen付けて無かったら無理やり付ける
-            if (AddHyphen && (productcode.IndexOf("-") == -1)) {
-                // Leading digits are kept in base here, and an underscore is replaced by the
-                // hyphen.
-                Match m = Regex.Match(productcode, @"(?<base>[0-9]*[a-zA-Z]+)[-_]?(?<num>[0-9]+)$");    //末尾の数字列に着目して正規表現にかける
+            if (AddHyphen && (result.IndexOf("-") == -1)) {
+                // Works on the result of the step above, so digits it removed stay removed; an
+                // underscore is replaced by the hyphen.
+                Match m = Regex.Match(result, @"(?<base>[0-9]*[a-zA-Z]+)[-_]?(?<num>[0-9]+)$");    //末尾の数字列に着目して正規表現にかける
                 if (m.Success) {
                     result = m.Groups["base"].Value + "-" + m.Groups["num"].Value;
                 }
