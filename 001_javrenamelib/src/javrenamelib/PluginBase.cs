@@ -111,14 +111,17 @@ public class PluginBase : ISitePlugin2
 
 		if (!IsAborted()) {
 			foreach(var ProductCode in SessionVar.SearchProductCodeList) {
-				AllProcVars.AddRange(this.SearchProductCode(ProductCode, SessionVar));
+				// The detail step takes only this code's search results; earlier codes' titles
+				// are done already.
+				var ProcVars = this.SearchProductCode(ProductCode, SessionVar);
+				AllProcVars.AddRange(ProcVars);
 				PutDebugMessage(ProductCode + ": Hit urls are below.");
-				foreach (var url in AllProcVars.SelectMany(a => a.GetTitleDetails()).Where(a => a.TitleInfo.url.Length > 0).Select(a => a.TitleInfo.url))
+				foreach (var url in ProcVars.SelectMany(a => a.GetTitleDetails()).Where(a => a.TitleInfo.url.Length > 0).Select(a => a.TitleInfo.url))
 					PutDebugMessage("  " + url);
 				PutDebugMessage(ProductCode + ": Title section process start (Parallel mode: " + this.SiteSetting.MaxParallel + ").");
 				// With AllowAsync false the title details run one at a time, whatever MaxParallel
 				// says.
-				Parallel.ForEach(AllProcVars.SelectMany(a => a.GetTitleDetails()), new ParallelOptions { MaxDegreeOfParallelism = (this.AllowAsync() ? this.SiteSetting.MaxParallel : 1) },
+				Parallel.ForEach(ProcVars.SelectMany(a => a.GetTitleDetails()), new ParallelOptions { MaxDegreeOfParallelism = (this.AllowAsync() ? this.SiteSetting.MaxParallel : 1) },
 					TitleDetailVar => {
 						if (!IsAborted() && this.GetTitleDetail(TitleDetailVar)) {
 							lock (SessionVar.Result) {

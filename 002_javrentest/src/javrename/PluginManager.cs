@@ -55,6 +55,8 @@ namespace javrename {
                 } catch (Exception e) {
                     DebugLog?.Invoke(this, new EventArgsDebugLog("Plugin " + filename + "/$" + param + " throws unknown exception:" + e.Message + "\r\n"));
                 }
+            } else {
+                DebugLog?.Invoke(this, new EventArgsDebugLog("Plugin " + filename + " not found.\r\n"));
             }
 
             return null;

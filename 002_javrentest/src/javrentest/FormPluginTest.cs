@@ -56,6 +56,44 @@ namespace javrentest
         }
 
         /// <summary>
+        /// Loads the plugin afresh; its log goes into the 初期化 node, and the age check is offered
+        /// only when it loaded.
+        /// </summary>
+        private void btnInitialize_Click(object sender, EventArgs e)
+        {
+            ClearInitialize();
+            var log = new List<string>();
+            var manager = new javrename.PluginManager();
+            manager.DebugLog += (s, a) =>
+            {
+                lock (log)
+                {
+                    log.Add(a.DebugLog);
+                }
+            };
+            var plugin = manager.LoadPlugin(PluginFile, PluginParam);
+
+            var tn = tvSession.Nodes.Add("初期化");
+            var panellog = new PanelShowLog();
+            tn.Tag = panellog;
+            btnInitialize.Tag = new TreeNode[] { tn };
+            if (plugin as PluginBase != null)
+            {
+                editPluginInfo.Text = ((PluginBase)plugin).GetPluginName() + " : " + plugin.GetSiteName() + " (" + PluginFile + ")";
+                DebugTarget = new PluginDebugger(plugin as PluginBase);
+                btnEnterR18.Visible = true;
+            }
+            else
+            {
+                log.Add("Plugin " + PluginFile + "/$" + PluginParam + " could not be loaded.\r\n");
+            }
+            lock (log)
+            {
+                panellog.SetLog(string.Join("", log));
+            }
+        }
+
+        /// <summary>
         /// The previous run of this step and all later steps are cleared first. The buttons stay
         /// disabled until the plugin calls back, so two runs cannot overlap.
         /// </summary>
