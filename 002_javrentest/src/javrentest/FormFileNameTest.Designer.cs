@@ -84,7 +84,6 @@ namespace javrentest
             // 
             // btnNormalize
             // 
-            this.btnNormalize.Enabled = false;
             this.btnNormalize.Location = new System.Drawing.Point(134, 39);
             this.btnNormalize.Name = "btnNormalize";
             this.btnNormalize.Size = new System.Drawing.Size(75, 23);
