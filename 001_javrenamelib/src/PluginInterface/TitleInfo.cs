@@ -31,22 +31,13 @@ namespace PluginInterface
         public byte[] PackageImage = null;
         public byte[] ThumbnailImage = null;
 
-        // キー名と表示名
+        // 一覧の列名(Setting.ColumnDisplayStrings)にないキーの表示名
         private static readonly Dictionary<string, string> DisplayStrings = new Dictionary<string, string>
         {
-            { "searchproductcode", "検索型番" },
-            { "productcode", "サイト上の型番" },
-            { "title", "タイトル" },
-            { "series", "シリーズ" },
-            { "seller", "メーカー／販売者" },
-            { "label", "レーベル" },
-            { "releasedate", "発売日" },
             { "url", "詳細ページ" },
             { "pkgimgurl", "パッケージ画像" },
             { "thumburl", "サムネイル画像" },
             { "fixedstr", "固定文字列" },
-            { "cast", "出演者" },
-            { "genre", "ジャンル" },
             { "userdef1", "ユーザ定義1" },
             { "userdef2", "ユーザ定義2" },
             { "userdef3", "ユーザ定義3" },
@@ -131,7 +122,7 @@ namespace PluginInterface
         /// </summary>
         public static string GetDisplayString(string key)
         {
-            return DisplayStrings.TryGetValue(key, out var s) ? s : "";
+            return javrenamelib.Setting.ColumnDisplayStrings.TryGetValue(key, out var s) || DisplayStrings.TryGetValue(key, out s) ? s : "";
         }
 
         public override string ToString()
