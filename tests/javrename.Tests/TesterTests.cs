@@ -92,9 +92,9 @@ namespace javrename.Tests
         }
 
         /// <summary>
-        /// Age check, session, search and detail for ABC-001.
+        /// Age check, session and search for ABC-001.
         /// </summary>
-        static void RunSteps(FormPluginTest test)
+        static void RunSearch(FormPluginTest test)
         {
             Press(test, "btnEnterR18");
             Node(test, "年齢認証");
@@ -104,6 +104,11 @@ namespace javrename.Tests
             Node(test, "検索セッション初期化(ABC-001)");
             Press(test, "btnSearch");
             WaitFor(() => Find<Button>(test, "btnGetDetail").Visible);
+        }
+
+        static void RunSteps(FormPluginTest test)
+        {
+            RunSearch(test);
             Press(test, "btnGetDetail");
             WaitFor(() => test.Titles.Length > 0);
         }
@@ -140,23 +145,23 @@ namespace javrename.Tests
         [Fact]
         public void PageSource_ListsGroupsOfTheChosenRegex()
         {
-            var panel = new PanelSearch();
-            panel.SetPageSource("<b>x</b>");
-            panel.SetFilteredPageSource("<i>ABC-1</i> <i>XYZ-2</i>");
-            panel.SetRegex(new[] { new RegexProperty("Regex", @"<i>(?<code>[A-Z]+)-(?<num>\d)</i>", true), new RegexProperty("NextPage", "", false) });
-            var form = new Form();
-            form.Controls.Add(panel);
-            form.Show();
+            var test = OpenPluginTest(StartMain());
+            RunSearch(test);
+            var page = Node(test, "検索結果(ABC-001)").Nodes[0].Nodes[0].Nodes[0];
+            Find<TreeView>(test, "tvSession").SelectedNode = page;
+            var panel = (PanelSearch)page.Tag;
+            Assert.Same(test, panel.FindForm());
 
             WithDialog<FormPCRETest>(() => Find<Button>(panel, "btnFilteredPageSource").PerformClick(), f =>
             {
                 var regex = Find<ComboBox>(f, "editRegex");
                 Assert.Single(regex.Items);
                 regex.SelectedIndex = 0;
-                WaitFor(() => regex.Text == @"<i>(?<code>[A-Z]+)-(?<num>\d)</i>");
+                WaitFor(() => regex.Text.StartsWith("<div class=\"item\">"));
                 Press(f, "btnTest");
-                Assert.Equal("抽出結果: 4", Find<Label>(f, "lbResultCount").Text);
-                Assert.Equal(4, Find<ListView>(f, "listResult").VirtualListSize);
+                // Two titles on the page, each with its url, thumburl and title groups.
+                Assert.Equal("抽出結果: 6", Find<Label>(f, "lbResultCount").Text);
+                Assert.Equal(6, Find<ListView>(f, "listResult").VirtualListSize);
 
                 regex.Text = "(";
                 Assert.False(Find<Button>(f, "btnTest").Enabled);
