@@ -71,16 +71,16 @@ namespace javrentest
                     log.Add(a.DebugLog);
                 }
             };
-            var plugin = manager.LoadPlugin(PluginFile, PluginParam);
+            var plugin = manager.LoadPlugin(PluginFile, PluginParam) as PluginBase;
 
             var tn = tvSession.Nodes.Add("初期化");
             var panellog = new PanelShowLog();
             tn.Tag = panellog;
             btnInitialize.Tag = new TreeNode[] { tn };
-            if (plugin as PluginBase != null)
+            if (plugin != null)
             {
-                editPluginInfo.Text = ((PluginBase)plugin).GetPluginName() + " : " + plugin.GetSiteName() + " (" + PluginFile + ")";
-                DebugTarget = new PluginDebugger(plugin as PluginBase);
+                editPluginInfo.Text = plugin.GetPluginName() + " : " + plugin.GetSiteName() + " (" + PluginFile + ")";
+                DebugTarget = new PluginDebugger(plugin);
                 btnEnterR18.Visible = true;
             }
             else
