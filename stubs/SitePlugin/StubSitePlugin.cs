@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using AltScript;
 using javrenamelib;
 
@@ -49,11 +50,21 @@ namespace SitePlugin
             return Client.DownloadString(new Uri(url));
         }
 
+        /// <summary>
+        /// An image that cannot be downloaded gives null, which PluginBase skips, keeping the title.
+        /// </summary>
         protected override byte[] DownloadAsData(string url, string Referer)
         {
             RequestCountCheck();
             Client.Referer = Referer;
-            return Client.DownloadData(new Uri(url));
+            try
+            {
+                return Client.DownloadData(new Uri(url));
+            }
+            catch (HttpRequestException)
+            {
+                return null;
+            }
         }
 
         public override Hashtable GetHeadersFromBrowser()

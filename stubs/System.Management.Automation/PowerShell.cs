@@ -19,15 +19,17 @@ namespace System.Management.Automation
     {
         // Runs the script with the arguments from the JSON file and writes what it gave back as
         // JSON. Streams 2 to 6 are merged into the output and told apart by their record types.
+        // Records are collected as they come, so a terminating error keeps those written before
+        // it; strings that look like dates stay strings.
         private const string Runner = @"param($in, $out)
 $ErrorActionPreference = 'Continue'
-$call = Get-Content -Raw -Encoding utf8 -LiteralPath $in | ConvertFrom-Json -AsHashtable
+$call = Get-Content -Raw -Encoding utf8 -LiteralPath $in | ConvertFrom-Json -AsHashtable -DateKind String
 $argv = @($call.args)
 $result = [ordered]@{ output = @(); error = @(); warning = @(); information = @(); verbose = @(); debug = @(); terminating = $null }
+$all = [System.Collections.Generic.List[object]]::new()
 try {
-    $all = @(& $call.script @argv *>&1)
+    & $call.script @argv *>&1 | ForEach-Object { $all.Add($_) }
 } catch {
-    $all = @()
     $result.terminating = $_.ToString()
 }
 foreach ($o in $all) {
@@ -97,7 +99,7 @@ ConvertTo-Json -InputObject $result -Depth 10 -Compress | Set-Content -Encoding 
                     }
                 }
 
-                var result = JObject.Parse(File.ReadAllText(output, Encoding.UTF8));
+                var result = JsonConvert.DeserializeObject<JObject>(File.ReadAllText(output, Encoding.UTF8), new JsonSerializerSettings { DateParseHandling = DateParseHandling.None });
                 foreach (var s in Texts(result["error"])) Streams.Error.Add(new ErrorRecord(s));
                 foreach (var s in Texts(result["warning"])) Streams.Warning.Add(new WarningRecord(s));
                 foreach (var s in Texts(result["information"])) Streams.Information.Add(new InformationRecord(s));

@@ -66,7 +66,7 @@ namespace javrename.Tests
         [Fact]
         public void RewriteTitleInfoPostSearch_AppliesRemovalReplaceAndScript()
         {
-            var ti = new TitleInfo { Title = "【特価】Old Title", siteproductcode = "abc-1" };
+            var ti = new TitleInfo { Title = "【特価】Old Title", siteproductcode = "abc-1", releasedate = "2022-07-01T10:00:00" };
             var log = new StringBuilder();
             using (new TestFile("TitleInfo_Prepare.ps1", "param($t)\nWrite-Host 'in script'\n$t.title = $t.title + ' (edited)'\n$t.cast = @('A', 'B')\n$t\n"))
             {
@@ -77,8 +77,24 @@ namespace javrename.Tests
                 Assert.Equal("New Title (edited)", ti.Title);
                 Assert.Equal(new[] { "A", "B" }, ti.cast);
                 Assert.Equal("abc-1", ti.siteproductcode);
+                Assert.Equal("2022-07-01T10:00:00", ti.releasedate);
                 Assert.Contains("TitleInfoPreProcessor: rewrited title:", log.ToString());
                 Assert.Contains("in script", log.ToString());
+            }
+        }
+
+        [Fact]
+        public void RewriteTitleInfoPostSearch_ScriptThatThrows_KeepsTheRulesAndWhatItWrote()
+        {
+            var ti = new TitleInfo { Title = "Old Title", siteproductcode = "abc-1" };
+            var log = new StringBuilder();
+            using (new TestFile("TitleInfo_Prepare.ps1", "param($t)\nWrite-Host \"checking $($t.productcode)\"\nthrow 'no rule'\n"))
+            {
+                var result = JAVRenameMethods.RewriteTitleInfoPostSearch(new[] { ti }, new string[] { },
+                    new[] { new[] { "Old", "New" } }, s => log.Append(s));
+
+                Assert.Equal("New Title", result[0].Title);
+                Assert.Contains("checking abc-1", log.ToString());
             }
         }
 

@@ -130,6 +130,24 @@ namespace javrename.Tests
         }
 
         [Fact]
+        public void GetTitleDetail_KeepsTheTitleWhenThePackageImageIsMissing()
+        {
+            string ini = File.ReadAllText(Path.Combine(TestFile.ExeDir, "plugins", "stubsite.ini"))
+                .Replace("(?<pkgimgurl>[^\"]+)", "(?<pkgimgurl>[^\"]+)[.]png");
+            using (new TestFile("plugins/noimage.ini", ini))
+            {
+                var plugin = Load("plugins/noimage.ini");
+                var detail = plugin.SearchProductCode("ABC-001", plugin.InitializeSession("ABC-001"))[0].GetTitleDetails()[0];
+
+                Assert.True(plugin.GetTitleDetail(detail));
+                Assert.Equal(Site + "/img/abc-001pl", detail.TitleInfo.pkgimgurl);
+                Assert.Null(detail.TitleInfo.PackageImage);
+                Assert.NotNull(detail.TitleInfo.ThumbnailImage);
+                Assert.Contains(": returned null. Skip.", Log.ToString());
+            }
+        }
+
+        [Fact]
         public void SearchPackage_FindsEachTitleOnce_AndThrottles()
         {
             var plugin = Load();
