@@ -179,11 +179,13 @@ namespace javrename.Tests
             {
                 var main = StartMain();
                 var test = OpenPluginTest(main);
+                using (new TestFile("ProductCode_Prepare.ps1", "param($code, $path)\nWrite-Host 'script saw it'\n$code\n"))
                 WithDialog<FormFileToProductCodeTest>(() => Find<Button>(main, "btnFileToProductCode").PerformClick(), f =>
                 {
                     Find<TextBox>(f, "editFileName").Text = "[site] abc-123B.mp4";
                     Press(f, "btnTest");
-                    Assert.Contains("added as abc-123", Find<TextBox>(f, "editDebugLog").Text);
+                    // Every message in order: the removal, the script, then the code found.
+                    Assert.Matches("(?s)FileNameRemoval.*script saw it.*added as abc-123", Find<TextBox>(f, "editDebugLog").Text);
                 });
                 Assert.Equal("abc-123", test.ProductCode);
             }
@@ -196,20 +198,33 @@ namespace javrename.Tests
         [Fact]
         public void FileNameGeneration_RunsEveryStageToTheName()
         {
-            var main = StartMain();
-            RunSteps(OpenPluginTest(main));
-            Press(main, "btnFileNameTest");
-            var f = Application.OpenForms.OfType<FormFileNameTest>().Single();
-
-            var titles = Find<ComboBox>(f, "cbTitleList");
-            titles.SelectedIndex = titles.Items.Cast<PluginInterface.TitleInfo>().ToList().FindIndex(t => t.url.EndsWith("/detail/ABC-001.html"));
-            foreach (var button in new[] { "btnRewrite", "btnNormalize", "btnTagRemap", "btnScriptRewrite", "btnPolicy" })
+            string ini = Path.Combine(TestFile.ExeDir, "setting.ini");
+            var setting = new Setting(ini);
+            setting.TitleReplace = new[] { new[] { "作品", "作品 Vol.1" } };
+            setting.Save();
+            try
             {
-                Press(f, button);
+                var main = StartMain();
+                RunSteps(OpenPluginTest(main));
+                Press(main, "btnFileNameTest");
+                var f = Application.OpenForms.OfType<FormFileNameTest>().Single();
+
+                var titles = Find<ComboBox>(f, "cbTitleList");
+                titles.SelectedIndex = titles.Items.Cast<PluginInterface.TitleInfo>().ToList().FindIndex(t => t.url.EndsWith("/detail/ABC-001.html"));
+                // The rewrite is pressed twice: each press starts from the found title.
+                foreach (var button in new[] { "btnRewrite", "btnRewrite", "btnNormalize", "btnTagRemap", "btnScriptRewrite", "btnPolicy" })
+                {
+                    Press(f, button);
+                }
+                Assert.Equal("最初の作品", ((PluginInterface.TitleInfo)titles.SelectedItem).Title);
+                var nodes = Find<TreeView>(f, "tvTitleInfo").Nodes.Cast<TreeNode>().ToArray();
+                Assert.Equal(new[] { "初期状態", "検索後の書き換え", "正規化", "タグの置換", "スクリプトによる書き換え", "ファイル名ポリシー" }, nodes.Select(n => n.Text));
+                Assert.Equal("ABC-001 最初の作品 Vol.1 山田花子／鈴木一郎", Find<TextBox>((Control)nodes.Last().Tag, "editFileName").Text);
             }
-            var nodes = Find<TreeView>(f, "tvTitleInfo").Nodes.Cast<TreeNode>().ToArray();
-            Assert.Equal(new[] { "初期状態", "検索後の書き換え", "正規化", "タグの置換", "スクリプトによる書き換え", "ファイル名ポリシー" }, nodes.Select(n => n.Text));
-            Assert.Equal("ABC-001 最初の作品 山田花子／鈴木一郎", Find<TextBox>((Control)nodes.Last().Tag, "editFileName").Text);
+            finally
+            {
+                File.Delete(ini);
+            }
         }
     }
 }

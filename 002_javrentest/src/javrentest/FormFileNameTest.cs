@@ -114,7 +114,7 @@ namespace javrentest
                 setting.Load();
 
                 var debuglog = new List<string>();
-                var rewrited = JAVRenameMethods.RewriteTitleInfoPostSearch(new[] { ti }, setting.TitleRemoval, setting.TitleReplace,
+                var rewrited = JAVRenameMethods.RewriteTitleInfoPostSearch(new[] { new TitleInfo(ti) }, setting.TitleRemoval, setting.TitleReplace,
                     s => debuglog.Add(s));
                 // A null or empty result adds no node and keeps the normalize button hidden, so
                 // the chain stops here.

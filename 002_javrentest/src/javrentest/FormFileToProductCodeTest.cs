@@ -45,11 +45,11 @@ namespace javrentest
         {
             var setting = new Setting(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetEntryAssembly().CodeBase).LocalPath), "setting.ini"));
             setting.Load();
-            // Each log callback overwrites editDebugLog, so only the last message passed is shown.
+            editDebugLog.Clear();
             var tf = JAVRenameMethods.FilesToTargetFiles(new[] {editFileName.Text}, setting.FileNameRemoval,
                 x =>
                 {
-                    editDebugLog.Text = x;
+                    editDebugLog.AppendText(x);
                 });
             // With no target file found, the last product code stays in the box.
             if (tf.Length > 0)
