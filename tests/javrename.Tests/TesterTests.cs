@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -171,15 +170,14 @@ namespace javrename.Tests
         [Fact]
         public void FileToProductCode_HandsTheCodeToThePluginTest()
         {
-            string ini = Path.Combine(TestFile.ExeDir, "setting.ini");
-            var setting = new Setting(ini);
-            setting.FileNameRemoval = new[] { @"^\[.*?\]\s*" };
-            setting.Save();
-            try
+            using (var ini = new TestFile("setting.ini", ""))
+            using (new TestFile("ProductCode_Prepare.ps1", "param($code, $path)\nWrite-Host 'script saw it'\n$code\n"))
             {
+                var setting = new Setting(ini.Path);
+                setting.FileNameRemoval = new[] { @"^\[.*?\]\s*" };
+                setting.Save();
                 var main = StartMain();
                 var test = OpenPluginTest(main);
-                using (new TestFile("ProductCode_Prepare.ps1", "param($code, $path)\nWrite-Host 'script saw it'\n$code\n"))
                 WithDialog<FormFileToProductCodeTest>(() => Find<Button>(main, "btnFileToProductCode").PerformClick(), f =>
                 {
                     Find<TextBox>(f, "editFileName").Text = "[site] abc-123B.mp4";
@@ -189,21 +187,16 @@ namespace javrename.Tests
                 });
                 Assert.Equal("abc-123", test.ProductCode);
             }
-            finally
-            {
-                File.Delete(ini);
-            }
         }
 
         [Fact]
         public void FileNameGeneration_RunsEveryStageToTheName()
         {
-            string ini = Path.Combine(TestFile.ExeDir, "setting.ini");
-            var setting = new Setting(ini);
-            setting.TitleReplace = new[] { new[] { "作品", "作品 Vol.1" } };
-            setting.Save();
-            try
+            using (var ini = new TestFile("setting.ini", ""))
             {
+                var setting = new Setting(ini.Path);
+                setting.TitleReplace = new[] { new[] { "作品", "作品 Vol.1" } };
+                setting.Save();
                 var main = StartMain();
                 RunSteps(OpenPluginTest(main));
                 Press(main, "btnFileNameTest");
@@ -220,10 +213,6 @@ namespace javrename.Tests
                 var nodes = Find<TreeView>(f, "tvTitleInfo").Nodes.Cast<TreeNode>().ToArray();
                 Assert.Equal(new[] { "初期状態", "検索後の書き換え", "正規化", "タグの置換", "スクリプトによる書き換え", "ファイル名ポリシー" }, nodes.Select(n => n.Text));
                 Assert.Equal("ABC-001 最初の作品 Vol.1 山田花子／鈴木一郎", Find<TextBox>((Control)nodes.Last().Tag, "editFileName").Text);
-            }
-            finally
-            {
-                File.Delete(ini);
             }
         }
     }
