@@ -88,6 +88,9 @@ ConvertTo-Json -InputObject $result -Depth 10 -Compress | Set-Content -Encoding 
                     RedirectStandardError = true,
                     CreateNoWindow = true,
                 };
+                // pwsh processes started side by side write one shared startup profile and can
+                // corrupt it, after which no pwsh starts; these write none.
+                psi.EnvironmentVariables["DOTNET_MultiCoreJitNoProfileGather"] = "1";
                 using (var p = Process.Start(psi))
                 {
                     var stderr = p.StandardError.ReadToEndAsync();
