@@ -45,6 +45,10 @@ namespace javrename.Tests
             var noSubscript = proc.ProcessPath("abc-123.mp4");
             Assert.Equal(-1, noSubscript.SubIndex);
             Assert.Equal("abc-123", noSubscript.ModelNo);
+            // The space left before the removed text does not hide the part letter.
+            var spaced = proc.ProcessPath("abc-123B _x.mp4");
+            Assert.Equal("abc-123", spaced.ModelNo);
+            Assert.Equal(1, spaced.SubIndex);
         }
 
         [Fact]
@@ -283,7 +287,7 @@ namespace javrename.Tests
         public void LoadFromIniFile_ReadsIncludeSearchListsAndDetails()
         {
             string dir = TestFile.TempDir();
-            File.WriteAllText(Path.Combine(dir, "common.ini"), "[generic]\nSiteName=Common\nFixedStr=fx\n[search]\nall=http://h/s?q={PRODUCTCODE}\n");
+            File.WriteAllText(Path.Combine(dir, "common.ini"), "[generic]\nInclude=site.ini\nSiteName=Common\nFixedStr=fx\n[search]\nall=http://h/s?q={PRODUCTCODE}\n");
             File.WriteAllText(Path.Combine(dir, "site.ini"), string.Join("\n",
                 "[generic]", "Include=../elsewhere/common.ini", "SiteName=Site", "TopPage=http://h/", "PageEncoding=shift_jis",
                 "MaxRequests=3", "ThrottleSeconds=1",
@@ -309,6 +313,8 @@ namespace javrename.Tests
             Assert.Equal(1, s.ThrottleSeconds);
             Assert.True(s.TSVSupport);
             Assert.Contains("Include file specified:../elsewhere/common.ini", log.ToString());
+            // common.ini includes site.ini back: the loop is cut, not followed.
+            Assert.Contains("[Error] Include file loops back, skipped:site.ini", log.ToString());
             Assert.Equal("http://h/d?q=ABC", s.GetReplacedString(s.SearchURL["dvd"], "ABC"));
         }
 

@@ -166,6 +166,28 @@ namespace javrename.Tests
             Assert.Empty(plugin.SearchPackage("NOHIT-999"));
         }
 
+        /// <summary>
+        /// A plugin that asks for its requests one at a time.
+        /// </summary>
+        class SerialPlugin : PluginBase
+        {
+            public override bool AllowAsync() { return false; }
+            public void Request() { RequestCountCheck(); }
+        }
+
+        [Fact]
+        public void RequestCountCheck_HoldsBackASerialPluginToo()
+        {
+            using (new TestFile("plugins/serial.ini", "[generic]\nTopPage=" + Site + "/\nMaxRequests=1\nThrottleSeconds=1\n"))
+            {
+                var plugin = new SerialPlugin();
+                Assert.True(plugin.Initialize("plugins/serial.ini"));
+                var watch = Stopwatch.StartNew();
+                plugin.Request();
+                Assert.True(watch.ElapsedMilliseconds >= 1000);
+            }
+        }
+
         [Fact]
         public void Abort_StopsTheSearchUntilEnterR18()
         {

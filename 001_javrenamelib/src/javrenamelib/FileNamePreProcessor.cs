@@ -49,7 +49,7 @@ namespace javrenamelib
                             {
                                 // Arrays from the script come back as object[]; elements that are
                                 // not strings become null after this conversion.
-                                if(result[keystr].GetType() == typeof(object[]))
+                                if(result[keystr] is object[])
                                 {
                                     result[keystr] = ((object[])result[keystr]).Select(a => a as string).ToArray();
                                 }

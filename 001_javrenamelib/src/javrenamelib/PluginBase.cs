@@ -186,7 +186,7 @@ public class PluginBase : ISitePlugin2
 	////////////////////////////////////////////////////////////////////////////
 	//  作品検索
 	////////////////////////////////////////////////////////////////////////////
-	protected async void RequestCountCheck()
+	protected void RequestCountCheck()
 	{
 		// A MaxRequests of -1 turns throttling off.
 		if( -1 != SiteSetting.MaxRequests ) {
@@ -199,10 +199,10 @@ public class PluginBase : ISitePlugin2
 					Interlocked.Exchange(ref RequestCount, 0);
 				}
 			} else {
-				// The serial path waits with Task.Delay instead of blocking the thread.
+				// The serial path holds back its caller as well.
 				if (++RequestCount == SiteSetting.MaxRequests) {
 					PutDebugMessage(string.Format("Request count reached to max({0}), now throttling {1} second(s)", SiteSetting.MaxRequests, SiteSetting.ThrottleSeconds));
-					await Task.Delay(1000 * SiteSetting.ThrottleSeconds);
+					Task.Delay(1000 * SiteSetting.ThrottleSeconds).Wait();
 					RequestCount = 0;
 				}
 			}

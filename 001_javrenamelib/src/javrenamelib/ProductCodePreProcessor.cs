@@ -116,6 +116,10 @@ namespace javrenamelib
                 );
             }
 
+            // Trimmed first, so a space left by the removal or the script does not keep the
+            // subscript patterns' $ anchors from matching.
+            target.ModelNo = target.ModelNo.Trim();
+
             //添え字検知(英数)
             Match m1 = Regex.Match(target.ModelNo, @"(?<modelno>[0-9]*[A-Za-z]+[0-9]*[_\-]*[0-9]+)[_-]?(?<subscr>[A-Za-z])$");
             // A trailing letter becomes a zero-based index, e.g. "ABC-123B" gives "ABC-123" and 1.
@@ -146,10 +150,6 @@ namespace javrenamelib
                     }
                 }
             }
-
-            // Trimmed last, so the subscript patterns see any surrounding spaces and their $
-            // anchors can fail on them.
-            target.ModelNo = target.ModelNo.Trim();
 
             return target;
         }

@@ -13,6 +13,8 @@ namespace javrenamelib
     public class SiteSetting
     {
         string INIFile = "";
+        // The files of the include chain being read, so a chain that loops back is cut.
+        HashSet<string> IncludeChain = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>
         /// 全般設定
@@ -73,7 +75,9 @@ namespace javrenamelib
             {
                 // Only the top-level file is remembered for LoadCustomSetting.
                 INIFile = file;
+                IncludeChain.Clear();
             }
+            IncludeChain.Add(Path.GetFullPath(file));
             VCLCompat.TMemIniFile inifile = new VCLCompat.TMemIniFile(file, false);
 
             string incfile = inifile.ReadString("generic", "Include", "");
@@ -81,8 +85,16 @@ namespace javrenamelib
             {
                 PutDebugMessage("Include file specified:" + incfile);
                 // Only the include's file name is kept, resolved in this file's folder, so it
-                // cannot point elsewhere. Nothing stops an include chain from cycling.
-                LoadFromIniFile(Path.Combine(Path.GetDirectoryName(file), Path.GetFileName(incfile)),PutDebugMessage, true);
+                // cannot point elsewhere. A file already in the chain is not read again.
+                string incpath = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), Path.GetFileName(incfile)));
+                if (IncludeChain.Contains(incpath))
+                {
+                    PutDebugMessage("[Error] Include file loops back, skipped:" + incfile);
+                }
+                else
+                {
+                    LoadFromIniFile(incpath, PutDebugMessage, true);
+                }
             }
 
             SiteName = inifile.ReadString("generic", "SiteName", SiteName);
@@ -189,16 +201,15 @@ namespace javrenamelib
             PutDebugMessage("PageEncoding is " + PageEncoding.ToString());
             TitleInfoPrepareScript = inifile.ReadString("generic", "TitleInfoPrepareScript", TitleInfoPrepareScript);
 
-            // An include without TopPage returns false without logging, and the caller ignores the
-            // result.
+            // An include may leave TopPage to the file that includes it, so only the top-level file
+            // fails without it; returning here leaves its tsv section unread.
             if (TopPage.Length == 0)
             {
                 if (!isInclude)
                 {
                     PutDebugMessage("[Error] TopPage not set.");
+                    return false;
                 }
-                // Returning here leaves the tsv section unread.
-                return false;
             }
 
             // [TSVパッケージ画像情報設定]
