@@ -142,6 +142,22 @@ namespace javrename.Tests
         }
 
         [Fact]
+        public void PluginTest_StepThatThrowsShowsItsErrorAndFreesTheButtons()
+        {
+            var test = OpenPluginTest(StartMain());
+            using (new TestFile("plugins/down.ini", "[generic]\nSiteName=Down\nTopPage=http://127.0.0.1:1/\n"))
+            {
+                var down = new PluginParam(System.IO.Path.Combine(TestFile.ExeDir, "plugins", "stubsite.jrp")) { Param = "plugins/down.ini" };
+                test.SetPlugin(down);
+                Press(test, "btnEnterR18");
+                var log = (Control)Node(test, "年齢認証").Nodes[0].Tag;
+                Assert.Contains("[Error]", Find<TextBox>(log, "editLog").Text);
+                Assert.True(Find<Button>(test, "btnEnterR18").Enabled);
+                Assert.True(Find<Button>(test, "btnInitialize").Enabled);
+            }
+        }
+
+        [Fact]
         public void PageSource_ListsGroupsOfTheChosenRegex()
         {
             var test = OpenPluginTest(StartMain());
@@ -161,6 +177,15 @@ namespace javrename.Tests
                 // Two titles on the page, each with its url, thumburl and title groups.
                 Assert.Equal("抽出結果: 6", Find<Label>(f, "lbResultCount").Text);
                 Assert.Equal(6, Find<ListView>(f, "listResult").VirtualListSize);
+
+                // Copying nothing, the empty source or a group that took no part, is no error.
+                regex.Text = "(?<none>z)?<div class=\"item\">";
+                Press(f, "btnTest");
+                var list = Find<ListView>(f, "listResult");
+                list.SelectedIndices.Add(0);
+                list.ContextMenuStrip.Items["cmCopyToClipboard"].PerformClick();
+                Find<TextBox>(f, "editSource").Text = "";
+                Press(f, "btnCopy");
 
                 regex.Text = "(";
                 Assert.False(Find<Button>(f, "btnTest").Enabled);

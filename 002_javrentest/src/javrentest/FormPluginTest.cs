@@ -389,8 +389,8 @@ namespace javrentest
         private void editProductCode_TextChanged(object sender, EventArgs e)
         {
             // Session setup needs a product code, so its button is enabled only while the box has
-            // at least one character.
-            btnInitializeSession.Enabled = editProductCode.Text.Length > 0;
+            // at least one character and no step is running (they all disable btnInitialize).
+            btnInitializeSession.Enabled = editProductCode.Text.Length > 0 && btnInitialize.Enabled;
         }
     }
 }

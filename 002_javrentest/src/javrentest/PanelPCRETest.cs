@@ -91,7 +91,8 @@ namespace javrentest {
 			}
 
 		void cmCopyToClipboard_Click(object sender, EventArgs e) {
-			if (this.listResult.SelectedIndices.Count > 0) {
+			// The clipboard takes no empty text, so an empty value is not copied.
+			if (this.listResult.SelectedIndices.Count > 0 && this.Result[this.listResult.SelectedIndices[0]].Value.Length > 0) {
 				Clipboard.SetText(this.Result[this.listResult.SelectedIndices[0]].Value);
 				}
 			}
@@ -134,7 +135,9 @@ namespace javrentest {
 			}
 
 		void btnCopy_Click(object sender, EventArgs e) {
-			Clipboard.SetText(this.editSource.Text);
+			if (this.editSource.Text.Length > 0) {
+				Clipboard.SetText(this.editSource.Text);
+				}
 			}
 
 		void btnPaste_Click(object sender, EventArgs e) {

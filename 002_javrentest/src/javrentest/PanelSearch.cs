@@ -35,7 +35,7 @@ namespace javrentest {
 			}
 
 		public void SetFilteredPageSource(string source) {
-			this.FilteredPageSource += source;
+			this.FilteredPageSource = source;
 			}
 
 		/// <summary>

@@ -19,7 +19,25 @@ namespace javrentest {
         private List<string> DebugLog = new List<string>();
 
         public string GetDebugLog() {
-            return string.Join("\r\n", DebugLog);
+            lock (DebugLog) {
+                return string.Join("\r\n", DebugLog);
+            }
+        }
+
+        /// <summary>
+        /// Runs a step's plugin call. What it throws goes into the log and the empty value is
+        /// returned, so the step still calls back and its log tells why it failed.
+        /// </summary>
+        private T Logged<T>(Func<T> step, T empty) {
+            try {
+                return step();
+            }
+            catch (Exception ex) {
+                lock (DebugLog) {
+                    DebugLog.Add("[Error] " + ex.Message + "\r\n");
+                }
+                return empty;
+            }
         }
 
         public PluginDebugger(PluginBase target) {
@@ -47,7 +65,7 @@ namespace javrentest {
             // itself.
             if (TargetInstance.AllowAsync()) {
                 Action act = new Action(() => {
-                    EnterR18Var = TargetInstance.ProcessEnterR18();
+                    EnterR18Var = Logged(TargetInstance.ProcessEnterR18, new EnterR18Var());
                     if (callback != null) {
                         callback();
                     }
@@ -56,7 +74,7 @@ namespace javrentest {
             }
             else {
                 System.Diagnostics.Debug.WriteLine("debugged:" + Thread.CurrentThread.ManagedThreadId + "/" + Thread.CurrentThread.IsThreadPoolThread);
-                EnterR18Var = TargetInstance.ProcessEnterR18();
+                EnterR18Var = Logged(TargetInstance.ProcessEnterR18, new EnterR18Var());
                 if (callback != null) {
                     callback();
                 }
@@ -73,7 +91,7 @@ namespace javrentest {
 
             if (TargetInstance.AllowAsync()) {
                 Action act = new Action(() => {
-                    SearchSessionVar = TargetInstance.InitializeSession(productcode);
+                    SearchSessionVar = Logged(() => TargetInstance.InitializeSession(productcode), new SearchSessionVar());
                     if (callback != null) {
                         callback();
                     }
@@ -82,7 +100,7 @@ namespace javrentest {
             }
             else {
                 System.Diagnostics.Debug.WriteLine("debugged:" + Thread.CurrentThread.ManagedThreadId + "/" + Thread.CurrentThread.IsThreadPoolThread);
-                SearchSessionVar = TargetInstance.InitializeSession(productcode);
+                SearchSessionVar = Logged(() => TargetInstance.InitializeSession(productcode), new SearchSessionVar());
                 if (callback != null) {
                     callback();
                 }
@@ -102,7 +120,7 @@ namespace javrentest {
                         lock (DebugLog) {
                             DebugLog.Clear();
                         }
-                        SearchProcessVars.AddRange(TargetInstance.SearchProductCode(searchcode, SearchSessionVar));
+                        SearchProcessVars.AddRange(Logged(() => TargetInstance.SearchProductCode(searchcode, SearchSessionVar), new SearchProcessVar[0]));
                         if (callback != null) {
                             callback(searchcode);
                         }
@@ -120,7 +138,7 @@ namespace javrentest {
                     lock (DebugLog) {
                         DebugLog.Clear();
                     }
-                    SearchProcessVars.AddRange(TargetInstance.SearchProductCode(searchcode, SearchSessionVar));
+                    SearchProcessVars.AddRange(Logged(() => TargetInstance.SearchProductCode(searchcode, SearchSessionVar), new SearchProcessVar[0]));
                     if (callback != null) {
                         callback(searchcode);
                     }

@@ -77,7 +77,8 @@ namespace javrentest {
         }
 
         private void cmCopyToClipboard_Click(object sender, EventArgs e) {
-            if (listResult.SelectedIndices.Count > 0) {
+            // The clipboard takes no empty text, so an empty value is not copied.
+            if (listResult.SelectedIndices.Count > 0 && Result[listResult.SelectedIndices[0]].Value.Length > 0) {
                 Clipboard.SetText(Result[listResult.SelectedIndices[0]].Value);
             }
         }
@@ -116,7 +117,9 @@ namespace javrentest {
         }
 
         private void btnCopy_Click(object sender, EventArgs e) {
-            Clipboard.SetText(editSource.Text);
+            if (editSource.Text.Length > 0) {
+                Clipboard.SetText(editSource.Text);
+            }
         }
 
         private void btnPaste_Click(object sender, EventArgs e) {
