@@ -202,7 +202,7 @@ public class PluginBase : ISitePlugin2
 				// The serial path holds back its caller as well.
 				if (++RequestCount == SiteSetting.MaxRequests) {
 					PutDebugMessage(string.Format("Request count reached to max({0}), now throttling {1} second(s)", SiteSetting.MaxRequests, SiteSetting.ThrottleSeconds));
-					Task.Delay(1000 * SiteSetting.ThrottleSeconds).Wait();
+					System.Threading.Thread.Sleep(1000 * SiteSetting.ThrottleSeconds);
 					RequestCount = 0;
 				}
 			}

@@ -203,13 +203,10 @@ namespace javrenamelib
 
             // An include may leave TopPage to the file that includes it, so only the top-level file
             // fails without it; returning here leaves its tsv section unread.
-            if (TopPage.Length == 0)
+            if (TopPage.Length == 0 && !isInclude)
             {
-                if (!isInclude)
-                {
-                    PutDebugMessage("[Error] TopPage not set.");
-                    return false;
-                }
+                PutDebugMessage("[Error] TopPage not set.");
+                return false;
             }
 
             // [TSVパッケージ画像情報設定]
